@@ -1,0 +1,45 @@
+using VALRELIO.Workflow.Common.Actions;
+using VALRELIO.Workflow.Common.Context;
+using VALRELIO.Workflow.ProcessRepositoryEngines;
+using VALRELIO.Workflow.ProcessRuntimeEngines;
+using VALRELIO.Workflow.TaskEngines;
+using VALRELIO.Workflow.Common.Messages;
+using VALRELIO.Runtime.Biz;
+using VALRELIO.Workflow.Tasks;
+using VALRELIO.Workflow.WorkflowEngines.ProcessDataBaseProvider;
+using VALRELIO.Workflow.TaskRepositoryEngines;
+using VALRELIO.Workflow.Messages;
+using VALRELIO.Workflow.WorkflowEngines.Service;
+using VALRELIO.Workflow.ProcessRunTimeEngines;
+using VALRELIO.Workflow.Outs.OrganService;
+using VALRELIO.Workflow.Orgs.Services;
+using VALRELIO.Workflow.ProcessInstances.Services;
+using VALRELIO.Workflow.Orgs.Queries;
+using System.Dynamic;
+using VALRELIO.Workflow.Common.Config;
+using VALRELIO.Workflow.Scripts.Services;
+using VALRELIO.Workflow.Common;
+using VALRELIO.Workflow.Orgs;
+
+namespace VALRELIO.Workflow.WorkflowEngines.Commands
+{
+    /// <summary>
+    /// 取消命令
+    /// </summary>
+    public class AbortQueryCommand : QueryCommand
+    {
+        protected override string DoGetName()
+        {
+            return "abortQuery";
+        }
+
+        /// <summary>
+        /// Query only: works out the abort steps without saving anything.
+        /// </summary>
+        protected override TaskControl DoInternalExecute()
+        {
+            return TaskRunTimeEngine.AbortQuery(Task);
+        }
+
+    }
+}

@@ -1,0 +1,43 @@
+using VALRELIO.Workflow.Common.Actions;
+using VALRELIO.Workflow.Common.Context;
+using VALRELIO.Workflow.ProcessRepositoryEngines;
+using VALRELIO.Workflow.ProcessRuntimeEngines;
+using VALRELIO.Workflow.TaskEngines;
+using VALRELIO.Workflow.Common.Messages;
+using VALRELIO.Runtime.Biz;
+using VALRELIO.Workflow.Tasks;
+using VALRELIO.Workflow.WorkflowEngines.ProcessDataBaseProvider;
+using VALRELIO.Workflow.TaskRepositoryEngines;
+using VALRELIO.Workflow.Messages;
+using VALRELIO.Workflow.WorkflowEngines.Service;
+using VALRELIO.Workflow.ProcessRunTimeEngines;
+using VALRELIO.Workflow.Outs.OrganService;
+using VALRELIO.Workflow.Orgs.Services;
+using VALRELIO.Workflow.ProcessInstances.Services;
+using VALRELIO.Workflow.Orgs.Queries;
+using dUser = VALRELIO.Workflow.Tasks.UserTask;
+using nsUser = VALRELIO.Workflow.Orgs.User;
+using VALRELIO.Workflow.Common.Config;
+using VALRELIO.Workflow.Scripts.Services;
+using VALRELIO.Workflow.Common;
+using VALRELIO.Workflow.Orgs;
+
+namespace VALRELIO.Workflow.WorkflowEngines.Commands
+{
+    /// <summary>
+    /// 前进命令
+    /// </summary>
+    public class AdvanceQueryCommand : QueryCommand
+    {
+        protected override string DoGetName()
+        {
+            return "advanceQuery";
+        }
+
+        protected override TaskControl DoInternalExecute()
+        {
+            // Query only: works out the next steps and handlers for the task.
+            return TaskRunTimeEngine.AdvanceQuery(Task);
+        }
+    }
+}

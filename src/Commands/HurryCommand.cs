@@ -1,0 +1,49 @@
+using VALRELIO.Workflow.Common.Actions;
+using VALRELIO.Workflow.Common.Context;
+using VALRELIO.Workflow.ProcessRepositoryEngines;
+using VALRELIO.Workflow.ProcessRuntimeEngines;
+using VALRELIO.Workflow.TaskEngines;
+using VALRELIO.Workflow.Common.Messages;
+using VALRELIO.Runtime.Biz;
+using VALRELIO.Workflow.Tasks;
+using VALRELIO.Workflow.WorkflowEngines.ProcessDataBaseProvider;
+using VALRELIO.Workflow.TaskRepositoryEngines;
+using VALRELIO.Workflow.Messages;
+using VALRELIO.Workflow.WorkflowEngines.Service;
+using VALRELIO.Workflow.ProcessRunTimeEngines;
+using VALRELIO.Workflow.Outs.OrganService;
+using VALRELIO.Workflow.Orgs.Services;
+using VALRELIO.Workflow.ProcessInstances.Services;
+using VALRELIO.Workflow.Orgs.Queries;
+using System.Dynamic;
+using VALRELIO.Workflow.Common.Config;
+using VALRELIO.Workflow.Scripts.Services;
+using VALRELIO.Workflow.Common;
+using VALRELIO.Workflow.Orgs;
+
+namespace VALRELIO.Workflow.WorkflowEngines.Commands
+{
+    /// <summary>
+    /// 催办命令
+    /// </summary>
+    public class HurryCommand : DoCommand
+    {
+
+        protected override string DoGetName()
+        {
+            return "hurry";
+        }
+
+        protected override TaskControl DoGetTaskControl(Task task)
+        {
+            // Works out whom to hurry from the parameters.
+            return WorkFlowService.GetTaskService().HurryQuery(task, Parameters);
+        }
+
+        protected override void DoExecute()
+        {
+            // Sends the hurry using the worked-out control.
+            TaskRunTimeEngine.Hurry(Task,TaskControl);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using VALRELIO.Workflow.Common.Actions;
+using VALRELIO.Workflow.Common.Context;
+using VALRELIO.Workflow.ProcessRepositoryEngines;
+using VALRELIO.Workflow.ProcessRuntimeEngines;
+using VALRELIO.Workflow.TaskEngines;
+using VALRELIO.Workflow.Common.Messages;
+using VALRELIO.Runtime.Biz;
+using VALRELIO.Workflow.Tasks;
+using VALRELIO.Workflow.WorkflowEngines.ProcessDataBaseProvider;
+using VALRELIO.Workflow.TaskRepositoryEngines;
+using VALRELIO.Workflow.Messages;
+using VALRELIO.Workflow.WorkflowEngines.Service;
+using VALRELIO.Workflow.ProcessRunTimeEngines;
+using VALRELIO.Workflow.Outs.OrganService;
+using VALRELIO.Workflow.Orgs.Services;
+using VALRELIO.Workflow.ProcessInstances.Services;
+using VALRELIO.Workflow.Orgs.Queries;
+using System.Dynamic;
+using VALRELIO.Workflow.Common.Config;
+using VALRELIO.Workflow.Scripts.Services;
+using VALRELIO.Workflow.Common;
+using VALRELIO.Workflow.Orgs;
+
+namespace VALRELIO.Workflow.WorkflowEngines.Commands
+{
+    /// <summary>
+    /// 催办命令
+    /// </summary>
+    public class HurryQueryCommand : QueryCommand
+    {
+        protected override string DoGetName()
+        {
+            return "hurryQuery";
+        }
+
+        protected override TaskControl DoInternalExecute()
+        {
+            // Query only: works out the hurry targets.
+            return TaskRunTimeEngine.HurryQuery(Task);
+        }
+    }
+}

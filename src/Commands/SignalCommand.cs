@@ -1,0 +1,57 @@
+using VALRELIO.Workflow.Common.Actions;
+using VALRELIO.Workflow.Common.Context;
+using VALRELIO.Workflow.ProcessRepositoryEngines;
+using VALRELIO.Workflow.ProcessRuntimeEngines;
+using VALRELIO.Workflow.TaskEngines;
+using VALRELIO.Workflow.Common.Messages;
+using VALRELIO.Runtime.Biz;
+using VALRELIO.Workflow.Tasks;
+using VALRELIO.Workflow.WorkflowEngines.ProcessDataBaseProvider;
+using VALRELIO.Workflow.TaskRepositoryEngines;
+using VALRELIO.Workflow.Messages;
+using VALRELIO.Workflow.WorkflowEngines.Service;
+using VALRELIO.Workflow.ProcessRunTimeEngines;
+using VALRELIO.Workflow.Outs.OrganService;
+using VALRELIO.Workflow.Orgs.Services;
+using VALRELIO.Workflow.ProcessInstances.Services;
+using VALRELIO.Workflow.Orgs.Queries;
+using VALRELIO.Workflow.Common.Config;
+using VALRELIO.Workflow.Scripts.Services;
+using VALRELIO.Workflow.Common;
+
+namespace VALRELIO.Workflow.WorkflowEngines.Commands
+{
+    /// <summary>
+    /// 处理任务通知信号
+    /// </summary>
+    public class SignalCommand : DoCommand
+    {
+        /// <summary>
+        /// The signal is passed to both the query and the execution; it must be set before
+        /// DoBeforeExecute runs.
+        /// </summary>
+        string signal;
+
+        protected override string DoGetName()
+        {
+            return "signal";
+        }
+
+        protected override TaskControl DoGetTaskControl(Task task)
+        {
+            // Works out the steps from the signal and the parameters.
+            return WorkFlowService.GetTaskService().SignalQuery(task,signal, Parameters);
+        }
+
+        protected override void DoExecute()
+        {
+            TaskRunTimeEngine.Signal(Task, Signal, TaskControl);
+        }
+
+        public string Signal
+        {
+            get { return signal; }
+            set { signal = value; }
+        }
+    }
+}
