@@ -16,8 +16,14 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
     /// <summary>
     /// Entry point to the task, task repository, process and process repository services.
     /// </summary>
+    /// <remarks>
+    /// Entry point that hands out the engine's four services.
+    /// </remarks>
     public interface IWorkflowService
     {
+        /// <summary>
+        /// Returns the task-driving service declared as ITaskService.
+        /// </summary>
         ITaskService GetTaskService();
         ITaskRepositoryService GetTaskRepositoryService();
 
