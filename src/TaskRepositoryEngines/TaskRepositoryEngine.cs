@@ -54,13 +54,13 @@ namespace VALRELIO.Workflow.TaskRepositoryEngines
         private const string FlowRoots = "\"ParentID\" IS NULL AND \"Type\" = 'ProcessFlow'";
 
         /// <summary>
-        /// With the flow: the whole flow is loaded and linked, and the task with that ID returned.
-        /// Null for an unknown ID.
+        /// With the flow: the whole flow is loaded and linked, and the task with that ID returned;
+        /// a task saved without a flow comes alone. Null for an unknown ID.
         /// </summary>
         public Task LoadTask(string taskID, bool includeFlow)
         {
             List<Task> tasks = DoLoad("SELECT * FROM WF_TASK WHERE \"ID\" = @p0", taskID);
-            if (tasks.Count == 0 || !includeFlow)
+            if (tasks.Count == 0 || !includeFlow || tasks[0].FlowID == null)
                 return tasks.FirstOrDefault();
             Dictionary<string, Task> flow = DoLoad("SELECT * FROM WF_TASK WHERE \"FlowID\" = @p0 ORDER BY rowid", tasks[0].FlowID).ToDictionary(t => t.ID);
             foreach (Task task in flow.Values)
