@@ -216,7 +216,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
 
         /// <summary>
         /// Copies "key=value" parameters into the context. Entries that are empty or have no '='
-        /// are skipped. Text after a second '=' is dropped, so "a=b=c" sets a to "b".
+        /// are skipped. The value is all after the first '=', so "a=b=c" sets a to "b=c".
         /// </summary>
         protected virtual void DoAddParameterToContxt()
         {
@@ -227,7 +227,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
                 string parameter = _parameters[i];
                 if (string.IsNullOrEmpty(parameter))
                     continue;
-                string[] keyValueArray = parameter.Split('=');
+                string[] keyValueArray = parameter.Split(new char[] { '=' }, 2);
                 if (keyValueArray.Length < 2)
                     continue;
                 Context.Set(keyValueArray[0], keyValueArray[1]);
