@@ -11,9 +11,7 @@ namespace VALRELIO.Workflow.ProcessInstances
 
         public void LoadFromTask(Task task)
         {
-            while (task.Parent != null)
-                task = task.Parent;
-            Task = task;
+            Task = task.GetRoot();
         }
     }
 }

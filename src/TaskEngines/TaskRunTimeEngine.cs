@@ -222,19 +222,12 @@ namespace VALRELIO.Workflow.TaskEngines
             WorkflowEventPublisher.Publish(eventName, task);
         }
 
-        protected static Task DoGetRoot(Task task)
-        {
-            while (task.Parent != null)
-                task = task.Parent;
-            return task;
-        }
-
         /// <summary>
         /// Refuses a task that is not running, or whose flow is not.
         /// </summary>
         protected void DoCheckRunning(Task task)
         {
-            if (task.Status != TaskStatus.Running || DoGetRoot(task).Status != TaskStatus.Running)
+            if (task.Status != TaskStatus.Running || task.GetRoot().Status != TaskStatus.Running)
                 throw new WorkflowException("Task " + task.ID + " or its flow is not running.");
         }
 

@@ -85,8 +85,7 @@ namespace VALRELIO.Workflow.TaskRepositoryEngines
                 tasks.Add(task);
             else
             {
-                while (task.Parent != null)
-                    task = task.Parent;
+                task = task.GetRoot();
                 task.FlowID = task.ID;
                 DoCollect(task, tasks);
             }

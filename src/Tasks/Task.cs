@@ -91,12 +91,20 @@ namespace VALRELIO.Workflow.Tasks
         /// </summary>
         public Task CloneFlow(string id)
         {
+            Dictionary<string, Task> copies = new Dictionary<string, Task>();
+            GetRoot().DoClone(null, copies);
+            return copies[id];
+        }
+
+        /// <summary>
+        /// The root of the flow this task belongs to, as far as its Parent links reach.
+        /// </summary>
+        internal Task GetRoot()
+        {
             Task root = this;
             while (root.Parent != null)
                 root = root.Parent;
-            Dictionary<string, Task> copies = new Dictionary<string, Task>();
-            root.DoClone(null, copies);
-            return copies[id];
+            return root;
         }
 
         private Task DoClone(Task parent, Dictionary<string, Task> copies)
