@@ -136,7 +136,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         }
 
         /// <summary>
-        /// Whether DoAfterExecute saves the task; query commands turn this off.
+        /// Whether DoAfterExecute runs any follow-up action and saves the task; query commands turn
+        /// this off.
         /// </summary>
         protected bool _save = true;
         /// <summary>
@@ -250,16 +251,18 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             string next = Context.TryGetT<string>("nextAction");
             if (string.IsNullOrEmpty(next))
                 return;
-            WorkFlowService.GetTaskService().SmartAdvance(next, Task, null, Parameters);
+            // The follow-up gets the parameters without "nextAction", so it does not start itself again.
+            WorkFlowService.GetTaskService().SmartAdvance(next, Task, null, Parameters.Where(p => p == null || !p.StartsWith("nextAction=")).ToArray());
         }
 
         /// <summary>
-        /// Any follow-up action named by "nextAction" runs before the base after-step and before
-        /// the save, so the saved task includes its changes.
+        /// Any follow-up action named by "nextAction" runs once, before the base after-step and
+        /// before the save, so the saved task includes its changes; a query runs none.
         /// </summary>
         protected override void DoAfterExecute()
         {
-            DoNextCommand();
+            if (_save)
+                DoNextCommand();
             base.DoAfterExecute();
             if (_save)
                 DoSaveTask(Task);

@@ -69,8 +69,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
 
         protected override void DoAfterExecute()
         {
-            // The base after-step runs first, including any "nextAction", and the default tips
-            // mode is applied afterwards.
+            // The base after-step runs first (a query runs no "nextAction" and saves nothing), and
+            // the default tips mode is applied afterwards.
             base.DoAfterExecute();
             DoDefaultTipsMode();
         }

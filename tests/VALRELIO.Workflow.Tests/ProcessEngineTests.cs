@@ -235,6 +235,20 @@ namespace VALRELIO.Workflow.Tests
         }
 
         [Fact]
+        public void NextActionRunsOnceAfterTheActionAndNeverInAQuery()
+        {
+            string flowID = _process.StartEx("leave", 0, "", "order=7", null).ID;
+            string applyID = Running(flowID, "apply").ID;
+            Assert.Equal("approve", Assert.Single(_tasks.AdvanceQuery(applyID, "nextAction=pause").NextItems).UnitCode);
+            Assert.Equal(new[] { TaskStatus.Running, TaskStatus.Running }, Load(flowID).Children.ConvertAll(t => t.Status).Prepend(Load(flowID).Status));
+
+            _tasks.Advance(applyID, null, "remark=x", "nextAction=pause");
+            Assert.Equal(new[] { TaskStatus.Paused, TaskStatus.Completed, TaskStatus.Paused }, Load(flowID).Children.ConvertAll(t => t.Status).Prepend(Load(flowID).Status));
+            Assert.Equal("approve", Load(flowID).Children[1].UnitCode);
+            Assert.Single(RecordingHandler.Events, "pauseProcess:" + flowID);
+        }
+
+        [Fact]
         public void TheStoreFindsTheTasksOfLiveFlows()
         {
             string flowID = StartAndAdvance();

@@ -54,7 +54,7 @@ namespace VALRELIO.Workflow.Tests
 
         /// <summary>
         /// apply (Ann) → approve (Bob, Cid; trigger) → archive (Dan), with a subscriber to
-        /// startProcess and endProcess.
+        /// startProcess, pauseProcess and endProcess.
         /// </summary>
         protected static Process.Process Leave(string approveName = "Approve")
         {
@@ -66,7 +66,7 @@ namespace VALRELIO.Workflow.Tests
                 Trigger = "[{\"id\":\"advance\",\"text\":\"Agree\",\"rt\":\"yes\"},{\"id\":\"back\",\"text\":\"Reject\",\"rt\":\"no\"}]"
             });
             process.Units.Add(new ProcessUnit { Code = "archive", Name = "Archive", Actors = { U("u4", "Dan") } });
-            foreach (string eventName in new[] { "startProcess", "endProcess" })
+            foreach (string eventName in new[] { "startProcess", "pauseProcess", "endProcess" })
                 process.Subscribers.Add(new WorkflowSubscriber { EventName = eventName, Handler = typeof(RecordingHandler).AssemblyQualifiedName });
             return process;
         }
