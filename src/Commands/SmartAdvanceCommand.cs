@@ -108,11 +108,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             {
                 foreach (TriggerJsonObject obj in objs)
                 {
-                    // An entry without rt is skipped entirely, even if its text would match.
-                    if (string.IsNullOrEmpty(obj.rt))
-                        continue;
-                    
-                    if (obj.rt.Equals(result))
+                    // An entry without rt is matched by its text alone.
+                    if (!string.IsNullOrEmpty(obj.rt) && obj.rt.Equals(result))
                     {
                         DoByTask3(task, obj.id, control);
                         return;

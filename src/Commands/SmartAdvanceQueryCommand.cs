@@ -83,10 +83,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             {
                 foreach (TriggerJsonObject obj in objs)
                 {
-                    if (string.IsNullOrEmpty(obj.rt))
-                        continue;
-
-                    if (obj.rt.Equals(result))
+                    if (!string.IsNullOrEmpty(obj.rt) && obj.rt.Equals(result))
                         return DoByTask3(task, obj.id);
                     else
                     {

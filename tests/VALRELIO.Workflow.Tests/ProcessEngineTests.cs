@@ -116,6 +116,11 @@ namespace VALRELIO.Workflow.Tests
             Assert.NotNull(Running(flowID, "apply"));
 
             _tasks.AdvanceEx(Running(flowID, "apply").ID, "", "", null);
+            Assert.Equal("apply", _tasks.SmartAdvanceQueryEx(Running(flowID, "approve").ID, "", "Return").NextItems[0].UnitCode);
+            _tasks.SmartAdvanceEx(Running(flowID, "approve").ID, "", "Return", null);
+            Assert.NotNull(Running(flowID, "apply"));
+
+            _tasks.AdvanceEx(Running(flowID, "apply").ID, "", "", null);
             _tasks.SmartAdvanceEx(Running(flowID, "approve").ID, "", "yes", null);
             Assert.Null(Running(flowID, "approve"));
             Assert.Equal("u4", Running(flowID, "archive").ExecutorFullID);

@@ -63,7 +63,7 @@ namespace VALRELIO.Workflow.Tests
             process.Units.Add(new ProcessUnit
             {
                 Code = "approve", Name = approveName, Actors = { U("u2", "Bob"), U("u3", "Cid") }, Next = { "archive" },
-                Trigger = "[{\"id\":\"advance\",\"text\":\"Agree\",\"rt\":\"yes\"},{\"id\":\"back\",\"text\":\"Reject\",\"rt\":\"no\"}]"
+                Trigger = "[{\"id\":\"advance\",\"text\":\"Agree\",\"rt\":\"yes\"},{\"id\":\"back\",\"text\":\"Reject\",\"rt\":\"no\"},{\"id\":\"back\",\"text\":\"Return\"}]"
             });
             process.Units.Add(new ProcessUnit { Code = "archive", Name = "Archive", Actors = { U("u4", "Dan") } });
             foreach (string eventName in new[] { "startProcess", "pauseProcess", "endProcess" })
