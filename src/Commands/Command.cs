@@ -50,7 +50,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             return WorkFlowService.GetTaskRepositoryService().LoadTask(taskID, true);
         }
 
-        protected void DoLoadTask2()
+        protected void DoLoadTaskIfMissing()
         {
             // Loads only when a task ID is set and no task is already in the context, so a task
             // placed there by a caller or an earlier step is reused rather than reloaded.
@@ -219,7 +219,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Copies "key=value" parameters into the context. Entries that are empty or have no '='
         /// are skipped. The value is all after the first '=', so "a=b=c" sets a to "b=c".
         /// </summary>
-        protected virtual void DoAddParameterToContxt()
+        protected virtual void DoAddParameterToContext()
         {
             if (_parameters == null)
                 return;
@@ -241,8 +241,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
 
             // The task is loaded before parameters are copied, so a "taskID=..." parameter does
             // not change which task gets loaded.
-            DoLoadTask2();
-            DoAddParameterToContxt();
+            DoLoadTaskIfMissing();
+            DoAddParameterToContext();
             base.DoBeforeExecute();
         }
 

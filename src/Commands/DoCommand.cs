@@ -13,9 +13,9 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// </summary>
         protected abstract Tasks.TaskControl DoGetTaskControl(Tasks.Task task);
 
-        private Tasks.TaskControl DoGetTaskControl2()
+        private Tasks.TaskControl DoQueryTaskControl()
         {
-            DoLoadTask2();
+            DoLoadTaskIfMissing();
             if (Task == null)
                 return DoGetTaskControl(null);
             else
@@ -33,7 +33,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         {
             // A control already in the context is used as is, and the query step is skipped.
             if (TaskControl == null)
-                TaskControl = DoGetTaskControl2();
+                TaskControl = DoQueryTaskControl();
             base.DoBeforeExecute();
         }
 

@@ -49,12 +49,12 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Fills the mode into this item and all nested items that have no tips mode of their own;
         /// items that already have one keep it.
         /// </summary>
-        private void DoTipsMode2(TaskControlItem item,string mode)
+        private void DoFillTipsMode(TaskControlItem item,string mode)
         {
             if (string.IsNullOrEmpty(item.TipsMode))
                 item.TipsMode = mode;
             for (int i = 0; i < item.NextItems.Count; i++)
-                DoTipsMode2(item.NextItems[i],mode);
+                DoFillTipsMode(item.NextItems[i],mode);
         }
 
         private void DoDefaultTipsMode()
@@ -64,7 +64,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             // With no configured message mode, items are left unchanged.
             if (string.IsNullOrEmpty(WorkflowConfig.Instance().Message.Mode))
                 return;
-            DoTipsMode2(TaskControl, WorkflowConfig.Instance().Message.Mode);
+            DoFillTipsMode(TaskControl, WorkflowConfig.Instance().Message.Mode);
         }
 
         protected override void DoAfterExecute()

@@ -17,7 +17,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Maps a trigger name to one engine action, case-insensitively via ToLower. An empty or
         /// unknown trigger falls back to Advance, so a typo silently advances the task.
         /// </summary>
-        private void DoByTask3(Task task, string trigger, TaskControl control)
+        private void DoByTrigger(Task task, string trigger, TaskControl control)
         {
             if (string.IsNullOrEmpty(trigger))
             {
@@ -98,36 +98,36 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Resolves a free-form result to a trigger id. Entries are tried in order, and the first
         /// whose rt or, failing that, text equals the result exactly (case-sensitive) decides.
         /// </summary>
-        private void DoByTask2(Task task, string result, TriggerJsonObject[] objs, TaskControl control)
+        private void DoByResult(Task task, string result, TriggerJsonObject[] triggers, TaskControl control)
         {
-            if (objs == null)
+            if (triggers == null)
                 TaskRunTimeEngine.Advance(task, control);
             else if (string.IsNullOrEmpty(result))
                 TaskRunTimeEngine.Advance(task, control);
             else
             {
-                foreach (TriggerJsonObject obj in objs)
+                foreach (TriggerJsonObject trigger in triggers)
                 {
                     // An entry without rt is matched by its text alone.
-                    if (!string.IsNullOrEmpty(obj.rt) && obj.rt.Equals(result))
+                    if (!string.IsNullOrEmpty(trigger.rt) && trigger.rt.Equals(result))
                     {
-                        DoByTask3(task, obj.id, control);
+                        DoByTrigger(task, trigger.id, control);
                         return;
                     }
                     else
                     {
-                        if (string.IsNullOrEmpty(obj.text))
+                        if (string.IsNullOrEmpty(trigger.text))
                             continue;
-                        if (obj.text.Equals(result))
+                        if (trigger.text.Equals(result))
                         {
-                            DoByTask3(task, obj.id, control);
+                            DoByTrigger(task, trigger.id, control);
                             return;
                         }
                     }
                 }
                 // When nothing matches, the raw result itself is used as the trigger name, so a
                 // result such as "back" still works without a list entry.
-                DoByTask3(task, result, control);
+                DoByTrigger(task, result, control);
             }
         }
 
@@ -136,11 +136,11 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             // realTrigger bypasses the task's trigger list; it is read twice, so both reads must
             // use the same key and default.
             if(!string.IsNullOrEmpty(Context.GetString("realTrigger","",false)))
-                DoByTask3(task, Context.GetString("realTrigger", "", false), control);
+                DoByTrigger(task, Context.GetString("realTrigger", "", false), control);
             else if (string.IsNullOrEmpty(task.Trigger))
                 TaskRunTimeEngine.Advance(task, control);
             else if (Context.Data.ContainsKey("result"))
-                DoByTask2(task, Context.GetString("result", "", false), task.GetTrigger(), control);
+                DoByResult(task, Context.GetString("result", "", false), task.GetTrigger(), control);
             else
                 TaskRunTimeEngine.Advance(task, control);
         }

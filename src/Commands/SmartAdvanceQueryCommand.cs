@@ -18,7 +18,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Keep the case list in step with SmartAdvanceCommand so a query and the following
         /// execution pick the same action.
         /// </summary>
-        private TaskControl DoByTask3(Task task,string trigger)
+        private TaskControl DoByTrigger(Task task,string trigger)
         {
             if (string.IsNullOrEmpty(trigger))
                 return TaskRunTimeEngine.AdvanceQuery(task);
@@ -73,37 +73,37 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// Same matching order as the execute side: rt first, then text, then the raw result as the
         /// trigger.
         /// </summary>
-        private TaskControl DoByTask2(Task task, string result, TriggerJsonObject[] objs)
+        private TaskControl DoByResult(Task task, string result, TriggerJsonObject[] triggers)
         {
-            if (objs == null)
+            if (triggers == null)
                 return TaskRunTimeEngine.AdvanceQuery(task);
             else if (string.IsNullOrEmpty(result))
                 return TaskRunTimeEngine.AdvanceQuery(task);
             else
             {
-                foreach (TriggerJsonObject obj in objs)
+                foreach (TriggerJsonObject trigger in triggers)
                 {
-                    if (!string.IsNullOrEmpty(obj.rt) && obj.rt.Equals(result))
-                        return DoByTask3(task, obj.id);
+                    if (!string.IsNullOrEmpty(trigger.rt) && trigger.rt.Equals(result))
+                        return DoByTrigger(task, trigger.id);
                     else
                     {
-                        if (string.IsNullOrEmpty(obj.text))
+                        if (string.IsNullOrEmpty(trigger.text))
                             continue;
-                        if (obj.text.Equals(result))
-                            return DoByTask3(task, obj.id);
+                        if (trigger.text.Equals(result))
+                            return DoByTrigger(task, trigger.id);
                     }
                 }
-                return DoByTask3(task,result);
+                return DoByTrigger(task,result);
             }
         }
         private TaskControl DoByTask(Task task)
         {
             if (!string.IsNullOrEmpty(Context.GetString("realTrigger", "", false)))
-                return DoByTask3(task, Context.GetString("realTrigger", "", false));
+                return DoByTrigger(task, Context.GetString("realTrigger", "", false));
             else if (string.IsNullOrEmpty(task.Trigger))
                 return TaskRunTimeEngine.AdvanceQuery(task);
             else if (Context.Data.ContainsKey("result"))
-                return DoByTask2(task, Context.GetString("result", "", false), task.GetTrigger());
+                return DoByResult(task, Context.GetString("result", "", false), task.GetTrigger());
             else
                 return TaskRunTimeEngine.AdvanceQuery(task);
         }
