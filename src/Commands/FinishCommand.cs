@@ -24,7 +24,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
     /// <summary>
     /// 完成命令
     /// </summary>
-    public class FinishCommand: DoCommand2
+    public class FinishCommand: DoCommandWithoutControl
     {
         protected override string DoGetName()
         {

@@ -24,7 +24,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
     /// <summary>
     /// 打开流程
     /// </summary>
-    public class OpenCommand : DoCommand2
+    public class OpenCommand : DoCommandWithoutControl
     {
         protected override string DoGetName()
         {

@@ -24,7 +24,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
     /// <summary>
     /// 恢复命令
     /// </summary>
-    public class RecoverCommand : DoCommand2
+    public class RecoverCommand : DoCommandWithoutControl
     {
         protected override string DoGetName()
         {

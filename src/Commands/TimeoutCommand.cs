@@ -24,7 +24,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
     /// <summary>
     /// 进入超时
     /// </summary>
-    public class TimeoutCommand : DoCommand2
+    public class TimeoutCommand : DoCommandWithoutControl
     {
         protected override string DoGetName()
         {

@@ -22,9 +22,9 @@ using VALRELIO.Workflow.Common;
 namespace VALRELIO.Workflow.WorkflowEngines.Commands
 {
     /// <summary>
-    /// 操作类命令2:不需要TaskControl的命令
+    /// 操作类命令:不需要TaskControl的命令
     /// </summary>
-    public abstract class DoCommand2: DoCommand
+    public abstract class DoCommandWithoutControl: DoCommand
     {
         /// <summary>
         /// 返回null
