@@ -31,7 +31,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         /// <summary>
         /// Holds the process code passed to the start query and the definition lookup.
         /// </summary>
-        public string ProcessID
+        public string ProcessCode
         {
             get { return _processCode; }
             set { _processCode = value; }
@@ -54,17 +54,17 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
         {
             // There is no task yet, so the control is worked out from the process code and
             // version.
-            return WorkFlowService.GetProcessService().StartQuery(ProcessID, ProcessVersion, Parameters);
+            return WorkFlowService.GetProcessService().StartQuery(ProcessCode, ProcessVersion, Parameters);
         }
 
         /// <summary>
-        /// With no task loaded, this engine is built from the deployed definition of ProcessID and
+        /// With no task loaded, this engine is built from the deployed definition of ProcessCode and
         /// ProcessVersion.
         /// </summary>
         protected override ITaskRunTimeEngine DoCreateDefaultRunTimeEngine()
         {
             IProcessRunTimeEngine engine = ProcessRunTimeEngineFactory.CreateInstance();
-            engine.Process = DoGetProcess(ProcessID, ProcessVersion);
+            engine.Process = DoGetProcess(ProcessCode, ProcessVersion);
             return engine;
         }
 

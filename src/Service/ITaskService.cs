@@ -128,11 +128,11 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         Tasks.Task SmartAdvance(string taskID, Tasks.TaskControl control, params string[] parameters);
 
         /// <summary>
-        /// Variant that takes the task entity together with a string named real. Nothing shown here
-        /// says how real affects the advance. The control is meant to be the one returned by
-        /// SmartAdvanceQuery for this task.
+        /// Variant for a task entity the caller already holds: realTrigger names the action to run
+        /// (advance, back, ...), whatever the task's trigger list says. The control is meant to be
+        /// the one returned by SmartAdvanceQuery for this task.
         /// </summary>
-        Tasks.Task SmartAdvance(string real, Tasks.Task task, Tasks.TaskControl control, params string[] parameters);
+        Tasks.Task SmartAdvance(string realTrigger, Tasks.Task task, Tasks.TaskControl control, params string[] parameters);
 
         /// <summary>
         /// 进展查询
@@ -225,8 +225,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         Tasks.TaskControl AbortQuery(Tasks.Task task, params string[] parameters);
 
         /// <summary>
-        /// Has the same signature as AbortEx, but the two are separate operations. Keep them
-        /// distinct when implementing; which one ends the workflow is not stated here.
+        /// Like AbortEx, but with "real=true": the abort runs with a default control built from the
+        /// task, without asking AbortQuery.
         /// </summary>
         Tasks.Task RealAbortEx(string taskID, string remark, string result, Tasks.TaskControl control);
 

@@ -39,7 +39,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// Passes a loaded task directly, so the command need not load it by ID; task must not be
         /// null because its ID is read.
         /// </summary>
-        protected TaskControl QueryCommand2(Command command, Task task, params string[] parameters)
+        protected TaskControl QueryCommandByTask(Command command, Task task, params string[] parameters)
         {
             command.Task = task;
             command.TaskID = task.ID;
@@ -89,7 +89,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             AbortProcessQueryCommand command = new AbortProcessQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public TaskControl PauseQueryEx(string taskID, string remark, string result)
@@ -111,7 +111,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             PauseProcessQueryCommand command = new PauseProcessQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
 
@@ -133,7 +133,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             PlayProcessQueryCommand command = new PlayProcessQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
         #endregion Query Command
 
@@ -151,7 +151,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         public Task Start(string processCode, int version, TaskControl control, params string[] parameters)
         {
             StartProcessCommand command = new StartProcessCommand();
-            command.ProcessID = processCode;
+            command.ProcessCode = processCode;
             command.ProcessVersion = version;
 
             return DoCommand(command, null, control, parameters);

@@ -69,7 +69,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// Same as DoCommand, but for a caller that already has the Task object; its ID is copied
         /// too so both fields agree. A null task throws here before any command runs.
         /// </summary>
-        protected Task DoCommand2(Command command, Task task, TaskControl control, params String[] parameters)
+        protected Task DoCommandByTask(Command command, Task task, TaskControl control, params String[] parameters)
         {
             command.Task = task;
             command.TaskID = task.ID;
@@ -100,7 +100,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// Query variant for a Task object already in hand; task must not be null, since its ID is
         /// read directly.
         /// </summary>
-        protected TaskControl QueryCommand2(Command command, Task task, params String[] parameters)
+        protected TaskControl QueryCommandByTask(Command command, Task task, params String[] parameters)
         {
             command.Task = task;
             command.TaskID = task.ID;
@@ -124,7 +124,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
             SignalQueryCommand command = new SignalQueryCommand();
             command.Signal = signal;
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public Task Signal(String taskID, String signal, TaskControl control, params String[] parameters)
@@ -159,7 +159,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             SmartAdvanceQueryCommand command = new SmartAdvanceQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public Task SmartAdvanceEx(String taskID, String remark, String result, TaskControl control)
@@ -178,19 +178,19 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         }
 
         /// <summary>
-        /// real is appended as a last "realTrigger=" parameter after the caller's ones, so the
+        /// realTrigger is appended as a last "realTrigger=" parameter after the caller's ones, so the
         /// command sees the caller's parameters first. A null parameters array makes AddRange
         /// throw.
         /// </summary>
-        public Task SmartAdvance(String real, Task task, TaskControl control, params String[] parameters)
+        public Task SmartAdvance(String realTrigger, Task task, TaskControl control, params String[] parameters)
         {
             SmartAdvanceCommand command = new SmartAdvanceCommand();
 
             List<String> list = new List<string>();
             list.AddRange(parameters);
-            list.Add("realTrigger=" + real); //添加真实做推进真实来源参数
+            list.Add("realTrigger=" + realTrigger); //添加真实做推进真实来源参数
 
-            return DoCommand2(command, task, control, list.ToArray());
+            return DoCommandByTask(command, task, control, list.ToArray());
         }
         
         public TaskControl AdvanceQueryEx(String taskID, String remark, String result)
@@ -212,7 +212,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             AdvanceQueryCommand command = new AdvanceQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public Task AdvanceEx(String taskID, String remark, String result, TaskControl control)
@@ -249,7 +249,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             BackQueryCommand command = new BackQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public Task BackEx(String taskID, String remark, String result, TaskControl control)
@@ -286,7 +286,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
              AbortQueryCommand command = new AbortQueryCommand();
 
-             return QueryCommand2(command, task, parameters);
+             return QueryCommandByTask(command, task, parameters);
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
              TransQueryCommand command = new TransQueryCommand();
 
-             return QueryCommand2(command, task, parameters);
+             return QueryCommandByTask(command, task, parameters);
         }
 
         public Task TransEx(String taskID, String remark, String result, TaskControl control)
@@ -416,7 +416,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             ChangeQueryCommand command = new ChangeQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
 
         public Task ChangeEx(String taskID, String remark, String result, TaskControl control)
@@ -452,7 +452,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         {
             HurryQueryCommand command = new HurryQueryCommand();
 
-            return QueryCommand2(command, task, parameters);
+            return QueryCommandByTask(command, task, parameters);
         }
         public Task HurryEx(String taskID, String remark, String result, TaskControl control)
         {

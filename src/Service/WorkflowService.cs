@@ -38,15 +38,15 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         private void DoCloneFromRequestContext(ManagedContext context)
         {
-            RequestContext rcontext = DataContextManager.PeekRequestContext();
+            RequestContext requestContext = DataContextManager.PeekRequestContext();
 
-            if(rcontext == null) return;
+            if(requestContext == null) return;
 
-            String[] names = rcontext.GetDataNames();
-            for(int i = 0; i < names.Length; i++) context.Set(names[i], rcontext.GetValue(names[i]));
+            String[] names = requestContext.GetDataNames();
+            for(int i = 0; i < names.Length; i++) context.Set(names[i], requestContext.GetValue(names[i]));
         }
 
-        private ManagedContext DoCreateManagedContext(Dictionary<String, Object> context2)
+        private ManagedContext DoCreateManagedContext(Dictionary<String, Object> callerContext)
         {
             ManagedContext context = new ManagedContext();
 
@@ -54,10 +54,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
             // the caller's data is applied on top of what the request supplied.
             DoCloneFromRequestContext(context);
 
-            if(context2 == null)
-            {
-            }
-            else context.MergeData(context2);
+            if(callerContext != null) context.MergeData(callerContext);
 
             return context;
         }

@@ -11,11 +11,11 @@ namespace VALRELIO.Workflow.Orgs.Impls
         /// </summary>
         public static void GetUserContext(Dictionary<string, object> context)
         {
-            RequestContext rcontext = DataContextManager.PeekRequestContext();
-            if (rcontext == null)
+            RequestContext requestContext = DataContextManager.PeekRequestContext();
+            if (requestContext == null)
                 return;
-            context["userFID"] = rcontext.GetValue("userFID");
-            context["userFName"] = rcontext.GetValue("userFName");
+            context["userFID"] = requestContext.GetValue("userFID");
+            context["userFName"] = requestContext.GetValue("userFName");
         }
     }
 }
