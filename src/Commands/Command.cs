@@ -74,9 +74,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
 
         protected virtual ITaskRunTimeEngine  DoCreateDefaultRunTimeEngine()
         {
-            ITaskRunTimeEngine engine = TaskRunTimeEngineFactory.CreateInstance();
-
-            return engine;
+            return TaskRunTimeEngineFactory.CreateInstance();
         }
 
         protected virtual ITaskRunTimeEngine DoCreateRunTimeEngineByTask(Task task)
@@ -94,8 +92,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             }
             else
             {
-                ITaskRunTimeEngine engine = TaskRunTimeEngineFactory.CreateInstance();
-                return engine;
+                return TaskRunTimeEngineFactory.CreateInstance();
             }
         }
 
@@ -122,8 +119,8 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
                 engine = DoCreateDefaultRunTimeEngine();
             else
                 engine = DoCreateRunTimeEngineByTask(Task);
-            engine.Executor.ID = ((ContextImpl)WorkflowContextManager.ManagedContext).GetT<string>("userFID", false);
-            engine.Executor.Name = ((ContextImpl)WorkflowContextManager.ManagedContext).GetT<string>("userFName", false);
+            engine.Executor.ID = WorkflowContextManager.ManagedContext.GetT<string>("userFID", false);
+            engine.Executor.Name = WorkflowContextManager.ManagedContext.GetT<string>("userFName", false);
             // An empty user ID, or an ID equal to the name, is not taken as a real user, and the
             // task creator is used instead.
             if (string.IsNullOrEmpty(engine.Executor.ID))
@@ -153,11 +150,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
 
         public Task Task
         {
-            get
-            {
-                Task task = Context.TryGetT<Task>("task");
-                return task;
-            }
+            get { return Context.TryGetT<Task>("task"); }
             set
             {
                 // The task is written under both "task" and "currentTask"; the getter reads only

@@ -22,10 +22,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Commands
             {
                 // The query gets a copy, so work done while building the control does not change
                 // the task that will be executed and saved.
-                Tasks.Task task = Task.CloneFlow(Task.ID);
-
-
-                return DoGetTaskControl(task);
+                return DoGetTaskControl(Task.CloneFlow(Task.ID));
             }
         }
 

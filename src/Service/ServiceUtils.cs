@@ -53,7 +53,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
             Task task = service.GetProcessService().StartEx(processCode, processVersion, name, data, null);
             for(int i = 0;i<task.Children.Count;i++)
                 if(task.Children[i].UserTask)
-                    ServiceUtils.Advance(((VALRELIO.Workflow.Tasks.BaseTask)task.Children[i]).ID,"", "");
+                    ServiceUtils.Advance(task.Children[i].ID,"", "");
         }
 
         public static void AbortProcess(string processInstanceID)

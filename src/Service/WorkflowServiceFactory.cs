@@ -27,8 +27,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public static IWorkflowService GetWorkflowService(Dictionary<String, Object> context)
         {
-            IWorkflowService service = new WorkflowService(context);
-            return service;
+            return new WorkflowService(context);
         }
 
 
@@ -37,9 +36,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         public static IWorkflowService GetWorkflowService(String fid,String fname)
         {
-            Dictionary<String, Object> context = ServiceUtils.GetContxt2(fid,fname);
-
-            return  GetWorkflowService(context);
+            return GetWorkflowService(ServiceUtils.GetContxt2(fid,fname));
         }
     }
     
