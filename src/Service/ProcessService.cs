@@ -57,9 +57,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         public TaskControl StartQueryEx(string processCode, int version, string name, string data)
         {
-            string topics = "topics=" + name;
-            string pdata = "data=" + data;
-            return StartQuery(processCode, version, topics, pdata);
+            return StartQuery(processCode, version, "topics=" + name, "data=" + data);
         }
 
         public TaskControl StartQuery(string processCode,int version,params string[] parameters) 
@@ -73,9 +71,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl AbortQueryEx(string taskID, string remark, string result)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return AbortQuery(taskID, remark2, result2);
+            return AbortQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl AbortQuery(string taskID, params string[] parameters) 
@@ -94,9 +90,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl PauseQueryEx(string taskID, string remark, string result)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return PauseQuery(taskID, remark2, result2);
+            return PauseQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
 
@@ -117,9 +111,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl PlayQueryEx(string taskID, string remark, string result)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return PlayQuery(taskID, remark2, result2);
+            return PlayQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl PlayQuery(string taskID, params string[] parameters)
@@ -144,9 +136,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         public Task StartEx(string processCode, int version, string name, string data, TaskControl control)
         {
-            string topics = "topics=" + name;
-            string pdata = "data=" + data;
-            return Start(processCode, version, control, topics, pdata);
+            return Start(processCode, version, control, "topics=" + name, "data=" + data);
         }
         public Task Start(string processCode, int version, TaskControl control, params string[] parameters)
         {
@@ -165,25 +155,17 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
             command.ProcessCode = processCode;
             command.ProcessVersion = version;
 
-            string topics = "topics=" + name;
-            string pdata = "data=" + data;
-
-            return DoCommand(command, null, control, topics, pdata);
+            return DoCommand(command, null, control, "topics=" + name, "data=" + data);
         }
 
         //真正终止
         public Task RealAbortEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            string real = "real=true";
-            return Abort(taskID, control, remark2, result2,real);
+            return Abort(taskID, control, "remark=" + remark, "result=" + result, "real=true");
         }
         public Task AbortEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return Abort(taskID, control, remark2, result2);
+            return Abort(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Abort(string taskID,TaskControl control, params string[] parameters) 
@@ -197,17 +179,12 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         //真正暂停
         public Task RealPauseEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            string real = "real=true";
-            return Pause(taskID, control, remark2, result2, real);
+            return Pause(taskID, control, "remark=" + remark, "result=" + result, "real=true");
         }
 
         public Task PauseEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return Pause(taskID, control, remark2, result2);
+            return Pause(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Pause(string taskID, TaskControl control, params string[] parameters) 
@@ -220,16 +197,11 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         //真正启动
         public Task RealPlayEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            string real = "real=true";
-            return Play(taskID, control, remark2, result2, real);
+            return Play(taskID, control, "remark=" + remark, "result=" + result, "real=true");
         }
         public Task PlayEx(string taskID, string remark, string result, TaskControl control)
         {
-            string remark2 = "remark=" + remark;
-            string result2 = "result=" + result;
-            return Play(taskID, control, remark2, result2);
+            return Play(taskID, control, "remark=" + remark, "result=" + result);
         }
         public Task Play(string taskID, TaskControl control, params string[] parameters) 
         {

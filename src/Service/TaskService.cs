@@ -142,10 +142,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         public TaskControl SmartAdvanceQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return SmartAdvanceQuery(taskID, parameter1, parameter2);
+            return SmartAdvanceQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl SmartAdvanceQuery(String taskID, params String[] parameters)
@@ -164,10 +161,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public Task SmartAdvanceEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return SmartAdvance(taskID, control, parameter1, parameter2);
+            return SmartAdvance(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task SmartAdvance(String taskID, TaskControl control, params String[] parameters)
@@ -195,10 +189,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         
         public TaskControl AdvanceQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return AdvanceQuery(taskID, parameter1, parameter2);
+            return AdvanceQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl AdvanceQuery(String taskID, params String[] parameters)
@@ -217,10 +208,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public Task AdvanceEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return Advance(taskID, control, parameter1, parameter2);
+            return Advance(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Advance(String taskID, TaskControl control, params String[] parameters)
@@ -232,10 +220,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl BackQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return BackQuery(taskID, parameter1, parameter2);
+            return BackQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl BackQuery(String taskID, params String[] parameters)
@@ -254,10 +239,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public Task BackEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return Back(taskID, control, parameter1, parameter2);
+            return Back(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Back(String taskID, TaskControl control, params String[] parameters)
@@ -269,10 +251,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl AbortQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return AbortQuery(taskID, parameter1, parameter2);
+            return AbortQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl AbortQuery(String taskID, params String[] parameters)
@@ -295,20 +274,12 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         /// </summary>
         public Task RealAbortEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            String parameter3 = "real=true";
-
-            return Abort(taskID, control, parameter1, parameter2, parameter3);
+            return Abort(taskID, control, "remark=" + remark, "result=" + result, "real=true");
         }
 
         public Task AbortEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return Abort(taskID, control, parameter1, parameter2);
+            return Abort(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Abort(String taskID, TaskControl control, params String[] parameters)
@@ -320,10 +291,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl TransQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return TransQuery(taskID, parameter1, parameter2);
+            return TransQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl TransQuery(String taskID, params String[] parameters)
@@ -342,10 +310,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public Task TransEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return Trans(taskID, control, parameter1, parameter2);
+            return Trans(taskID, control, "remark=" + remark, "result=" + result);
         }
         public Task Trans(String taskID, TaskControl control, params String[] parameters)
         {
@@ -399,10 +364,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl ChangeQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark="+remark;
-            String parameter2 = "result="+result;
-
-            return ChangeQuery(taskID, parameter1, parameter2);
+            return ChangeQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl ChangeQuery(String taskID, params String[] parameters)
@@ -421,10 +383,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public Task ChangeEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return Change(taskID, control, parameter1, parameter2);
+            return Change(taskID, control, "remark=" + remark, "result=" + result);
         }
 
         public Task Change(String taskID, TaskControl control, params String[] parameters)
@@ -436,10 +395,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
 
         public TaskControl HurryQueryEx(String taskID, String remark, String result)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return HurryQuery(taskID, parameter1, parameter2);
+            return HurryQuery(taskID, "remark=" + remark, "result=" + result);
         }
 
         public TaskControl HurryQuery(String taskID, params String[] parameters)
@@ -456,10 +412,7 @@ namespace VALRELIO.Workflow.WorkflowEngines.Service
         }
         public Task HurryEx(String taskID, String remark, String result, TaskControl control)
         {
-            String parameter1 = "remark=" + remark;
-            String parameter2 = "result=" + result;
-
-            return Hurry(taskID, control, parameter1, parameter2);
+            return Hurry(taskID, control, "remark=" + remark, "result=" + result);
         }
         public Task Hurry(String taskID, TaskControl control, params String[] parameters)
         {
